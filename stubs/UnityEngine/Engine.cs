@@ -141,16 +141,18 @@ namespace UnityEngine
             }
             foreach (var (a, b) in now.Where(pair => !touching.Contains(pair)))
             {
-                foreach (MonoBehaviour script in a.gameObject.components.OfType<MonoBehaviour>().ToArray())
-                {
-                    script.Send("OnTriggerEnter2D", b);
-                }
-                foreach (MonoBehaviour script in b.gameObject.components.OfType<MonoBehaviour>().ToArray())
-                {
-                    script.Send("OnTriggerEnter2D", a);
-                }
+                Trigger(a, b);
+                Trigger(b, a);
             }
             touching = now;
+        }
+
+        private static void Trigger(Collider2D target, Collider2D other)
+        {
+            foreach (MonoBehaviour script in target.gameObject.components.OfType<MonoBehaviour>().ToArray())
+            {
+                script.Send("OnTriggerEnter2D", other);
+            }
         }
 
         private static bool Overlap(BoxCollider2D a, BoxCollider2D b)
