@@ -29,10 +29,14 @@ public class JobTests
 
     private static T[] All<T>() => Engine.Live.Select(o => o.GetComponent<T>()).Where(c => c != null).ToArray();
 
+    // Instantiates the manager's power item of a tier.
+    private static GameObject Drop(string tier, Vector3 position) =>
+        Object.Instantiate((GameObject)Scenes.Get(Manager, "powerItemTier" + tier), position, Quaternion.identity);
+
     // Drops the manager's power item of a tier onto the player.
     private static GameObject Give(string tier)
     {
-        GameObject item = Object.Instantiate((GameObject)Scenes.Get(Manager, "powerItemTier" + tier), Player.transform.position, Quaternion.identity);
+        GameObject item = Drop(tier, Player.transform.position);
         Run("wait 0.02");
         return item;
     }
@@ -156,7 +160,7 @@ public class JobTests
         Give("A");
         Assert.Equal(2, Shoot.shootType);
         Assert.Equal(3, Stock);
-        GameObject fallen = Object.Instantiate((GameObject)Scenes.Get(Manager, "powerItemTierB"), new Vector3(-8, -9.99f, 0), Quaternion.identity);
+        GameObject fallen = Drop("B", new Vector3(-8, -9.99f, 0));
         Run("wait 0.04");
         Assert.DoesNotContain(fallen, Engine.Live);
     }
