@@ -8,7 +8,7 @@ public class HUD : MonoBehaviour
 
     private System.Collections.ArrayList HUDAmmoElements;
 
-    public void Start()
+    public void Awake()
     {
         HUDAmmoElements = new System.Collections.ArrayList();
     }
@@ -24,8 +24,7 @@ public class HUD : MonoBehaviour
 
     public void InitAmmoBagContent(int shootType, int ammo)
     {
-        // Start may not have run yet when the first pickup arrives, so the list can still be null
-        // here.
+        // Awake makes the list before any pickup can arrive; Clear drops the last pickup's icons.
         if (HUDAmmoElements != null)
         {
             Clear();

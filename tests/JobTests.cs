@@ -313,11 +313,13 @@ public class JobTests
     public void HudShowsTheLastPickupAndNothingBelowNone()
     {
         Run("click start");
+        HUD hud = GameObject.Find("HUD").GetComponent<HUD>();
+        // A pickup before the HUD's first frame.
+        hud.InitAmmoBagContent(0, 5);
         Give("B");
         Run("fire");
         Give("A");
         Assert.Equal(3, Scenes.Count<SpriteRenderer>());
-        HUD hud = GameObject.Find("HUD").GetComponent<HUD>();
         for (int i = 0; i < 4; i++)
         {
             hud.NotifyAmmoUsed();
