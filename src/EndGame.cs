@@ -38,7 +38,7 @@ public class EndGame : MonoBehaviour
             offset = Time.deltaTime * moveSpeed;
             transform.position = new Vector3(transform.position.x, transform.position.y - offset, 0);
         }
-        if (Input.GetKey("escape"))
+        if (Input.GetKeyDown("escape"))
         {
             SceneManager.LoadSceneAsync(0);
         }

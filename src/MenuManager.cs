@@ -20,8 +20,8 @@ public class MenuManager : MonoBehaviour
             Application.Quit();
         }
 
-        // Holding the key re-issues the load on every frame while it is down.
-        if (Input.GetKey("enter"))
+        // Return or the keypad's Enter starts the game once, on the frame the key goes down.
+        if (Input.GetKeyDown("return") || Input.GetKeyDown("enter"))
         {
             SceneManager.LoadSceneAsync(1);
         }

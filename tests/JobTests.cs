@@ -47,6 +47,9 @@ public class JobTests
         Run("key enter");
         Assert.Equal(1, Engine.scene);
         Scenes.Start();
+        Run("key return");
+        Assert.Equal(1, Engine.scene);
+        Scenes.Start();
         Run("click start");
         Assert.Equal(1, Engine.scene);
         Scenes.Start();

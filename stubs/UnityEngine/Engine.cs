@@ -18,6 +18,9 @@ namespace UnityEngine
         public static readonly List<string> Events = new List<string>();
         // Keys held down during the next frames.
         public static readonly HashSet<string> Keys = new HashSet<string>();
+        // The keys held in the frame before, and those pressed since.
+        private static HashSet<string> held = new HashSet<string>();
+        internal static HashSet<string> pressed = new HashSet<string>();
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<(Object target, float due)> destroys = new List<(Object, float)>();
@@ -54,6 +57,8 @@ namespace UnityEngine
         {
             Time.deltaTime = deltaTime;
             time += deltaTime;
+            pressed = new HashSet<string>(Keys.Except(held));
+            held = new HashSet<string>(Keys);
             foreach (MonoBehaviour script in Scripts().Where(s => s.enabled && !s.started))
             {
                 script.started = true;
@@ -188,6 +193,8 @@ namespace UnityEngine
     public static class Input
     {
         public static bool GetKey(string name) => Engine.Keys.Contains(name);
+
+        public static bool GetKeyDown(string name) => Engine.pressed.Contains(name);
     }
 
     public static class Application
