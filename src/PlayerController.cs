@@ -53,10 +53,11 @@ public class PlayerController : MonoBehaviour
     // Hard reset when player go outside the Viewframe
     private void RespawnOutOfCam()
     {
-        // Falling half a viewport below the screen reloads scene 1 and restarts play.
+        // Falling half a viewport below the screen reloads scene 1 once and restarts play.
         if (Camera.main.WorldToViewportPoint(transform.position).y < -0.5f)
         {
             SceneManager.LoadSceneAsync(1);
+            enabled = false;
         }
     }
 }

@@ -44,8 +44,9 @@ public class PlayerDamage : MonoBehaviour
         Rigidbody2D rb = GetComponent<Rigidbody2D>();
         if (rb != null)
         {
-            // Sleep stops the body now, though later velocity writes can wake it.
+            // Sleep stops the body; the controller is disabled so its velocity writes can't wake it.
             rb.Sleep();
+            GetComponent<PlayerController>().enabled = false;
         }
 
         playerShoot.NotifyDeath();
