@@ -82,8 +82,8 @@ public class ObstacleManager : MonoBehaviour
         GameObject obstacleClone = Instantiate(rockPrefab, spawnPosition, transform.rotation);
         // The float range includes its maximum, so rocks are scaled uniformly between 0.5 and
         // 1.01.
-        float index = Random.Range(0.5f, 1.01f);
-        obstacleClone.transform.localScale = new Vector2(index, index);
+        float scale = Random.Range(0.5f, 1.01f);
+        obstacleClone.transform.localScale = new Vector2(scale, scale);
         canSpawnrock = true;
     }
 }
