@@ -96,7 +96,7 @@ public class BubbleManager : MonoBehaviour
         Vector2 randomSpawnPosition;
 
         // Get vertical and horizontal dimensions of the camera frustum plane
-        float aspectRatio = (float)Screen.width / (float)Screen.height;
+        float aspectRatio = (float)Screen.width / Screen.height;
         float cameraFrustumHeight = Camera.main.orthographicSize;
         float cameraFrustumWidth = cameraFrustumHeight * aspectRatio;
 

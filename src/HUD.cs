@@ -32,7 +32,7 @@ public class HUD : MonoBehaviour
 
         if (HUDAmmoElementPrefab != null)
         {
-            float aspectRatio = (float)Screen.width / (float)Screen.height;
+            float aspectRatio = (float)Screen.width / Screen.height;
             float cameraFrustumHeight = Camera.main.orthographicSize;
             float cameraFrustumWidth = cameraFrustumHeight * aspectRatio;
 
@@ -43,7 +43,7 @@ public class HUD : MonoBehaviour
             float shiftX = -cameraFrustumWidth + 0.5f;
             // Icons are spaced by the sprite texture's pixel width converted to world units,
             // assuming one texture pixel per screen pixel.
-            float shiftStride = (((Texture2D)shootTypeSprites[shootType].texture).width) * pixelSize;
+            float shiftStride = shootTypeSprites[shootType].texture.width * pixelSize;
 
             for (int k = 0; k < ammo; k++)
             {

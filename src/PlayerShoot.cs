@@ -20,7 +20,7 @@ public class PlayerShoot : MonoBehaviour
     {
         // The first child marks where bullets spawn.
         startBullet = transform.GetChild(0);
-        animator = this.transform.GetComponent<Animator>();
+        animator = GetComponent<Animator>();
         // The HUD is looked up only in Start, so this reset never clears the HUD.
         EmptyBulletStock();
     }
