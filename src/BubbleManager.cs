@@ -41,8 +41,7 @@ public class BubbleManager : MonoBehaviour
 
     void Update()
     {
-        float deltaTime = Time.deltaTime;
-        clock += deltaTime;
+        clock += Time.deltaTime;
         // The clock restarts after each attempt, so a full list still consumes the delay and the
         // next try waits a new random interval.
         if (clock > nextSpawnTime)
@@ -83,7 +82,7 @@ public class BubbleManager : MonoBehaviour
         spawnedBubbles.Add(bubbleClone);
         // The new bubble was just appended at the old count, so that count is its index in the
         // list.
-        Bubble bubbleScript = ((GameObject)spawnedBubbles[nbSpawnedBubbles]).GetComponent<Bubble>();
+        Bubble bubbleScript = bubbleClone.GetComponent<Bubble>();
         bubbleScript.SetBubbleManager(this);
         bubbleScript.SetIndex(nbSpawnedBubbles);
         bubbleScript.SetSpeed(GetRandomBubbleSpeed());
@@ -141,8 +140,7 @@ public class BubbleManager : MonoBehaviour
     {
         Vector2 spawnPosition = GetRandomBubbleSpawnPosition(viewportWidthSpawnRatioBubbles);
         GameObject bubble = (GameObject)spawnedBubbles[bubbleIndex];
-        Bubble script = bubble.GetComponent<Bubble>();
-        script.transform.position = spawnPosition;
+        bubble.transform.position = spawnPosition;
     }
 
     /// <summary>
